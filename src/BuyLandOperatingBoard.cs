@@ -90,13 +90,13 @@ namespace GameDemo
             if (bEnd)
                 return;
 
-            // After OK the board stays open 0.2 seconds of real time, drawing nothing, before
+            // After OK the board stays open 0.2 seconds of game time, drawing nothing, before
             // ending.
             if (bReadyEnd)
             {
                 if (time < 0.2)
                 {
-                    time += gameTime.ElapsedRealTime.TotalSeconds;
+                    time += gameTime.ElapsedGameTime.TotalSeconds;
                 }
                 else
                 {

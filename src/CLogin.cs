@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using System.Windows.Forms;
+//using System.Windows.Forms;
 
 namespace GameDemo
 {
@@ -101,6 +101,7 @@ namespace GameDemo
             helpBtn.OnClick = helpBtnClick;
             OKBtn.OnClick = OKButtonClick;
             returnBtn.OnClick = returnButtonClick;
+            exitBtn.OnClick = exitButtonClick;
         }
 
         public void Update(GameTime gameTime)
@@ -220,6 +221,7 @@ namespace GameDemo
         }
         private void exitButtonClick(object obj, EventArgs e)
         {
+            ((Game)content.ServiceProvider.GetService(typeof(Game))).Exit();
         }
         private void settingBtnClick(object obj, EventArgs e)
         {

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
+//using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -28,6 +28,7 @@ namespace GameDemo
         public Game1()
         {
             graphics = new GraphicsDeviceManager(this);
+            Services.AddService(typeof(Game), this);
             Content.RootDirectory = "Content";
             graphics.PreferredBackBufferFormat = SurfaceFormat.Bgr32;
             graphics.PreferredDepthStencilFormat = DepthFormat.Depth24Stencil8;
@@ -70,7 +71,7 @@ namespace GameDemo
         /// </summary>
         protected override void UnloadContent()
         {
-            GlobalInfo.server.CloseServer();
+            GlobalInfo.server?.CloseServer();
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace GameDemo
+{
+    enum Step2State
+    {
+        Idle,
+        BuildCardChosen,
+        ActionCardChosen
+    }
+}

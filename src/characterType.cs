@@ -1,0 +1,10 @@
+namespace GameDemo
+{
+    public enum characterType
+    {
+        Char,
+        Enter,
+        Tab,
+        BackSpace
+    }
+}
