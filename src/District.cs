@@ -46,7 +46,7 @@ namespace GameDemo
                 point.Y < position.Y + height && point.Y > position.Y)
             {
                 Color[] clr = new Color[1];
-                texture.GetData<Color>(clr, (int)((GlobalInfo.mouse.Position.X - position.X) * width + (GlobalInfo.mouse.Position.Y - position.Y)), 1 );
+                texture.GetData<Color>(0, new Rectangle((int)(point.X - position.X), (int)(point.Y - position.Y), 1, 1), clr, 0, 1);
                 if (clr[0].A != 0)
                     return true;
             }

@@ -91,8 +91,9 @@ namespace GameDemo
 
         public void udplisten()
         {
-            IPEndPoint ip = new IPEndPoint(IPAddress.Parse("203.0.113.255"), 1234);
+            IPEndPoint ip = new IPEndPoint(IPAddress.Parse((string)AppContext.GetData("GameDemo.BroadcastAddress")), 1234);
             UdpClient udp = new UdpClient();
+            udp.EnableBroadcast = true;
             
             byte[] buf = Utility.ByteUtil.int32Tobytes(1234);
             while (bclose == false)
