@@ -18,7 +18,22 @@ namespace GameDemo
             set {
                 bEnd = value;
                 if(!bEnd)
+                {
                     timing.StartTiming(20);
+                    // Each placement round starts with the clicks set and no marks placed.
+                    map.OnClick = OnClickMap;
+
+                    foreach (MyButton cardButton in cardButtonList)
+                    {
+                        cardButton.OnClick = OnClickCard;
+
+                    }
+                    foreach (Player player in GlobalInfo.playerList)
+                    {
+                        player.buildCardList.Clear();
+                        player.actionCardList.Clear();
+                    }
+                }
             }
         }
         readonly MyMouse mouse = GlobalInfo.mouse;
@@ -40,13 +55,6 @@ namespace GameDemo
             this.gameFlow = gameFlow;
             bEnd = true;
             this.step2State = Step2State.Idle;
-            map.OnClick = OnClickMap;
-
-            foreach (MyButton cardButton in cardButtonList)
-            {
-                cardButton.OnClick = OnClickCard;
-
-            }
             timing = new CountDown(gameFlow, new Vector2(300, 30));
             buyLandOpeartingBoard = new BuyLandOperatingBoard(gameFlow);
             supportOperatingBoard = new SupportOperatingBoard(gameFlow);
@@ -170,6 +178,7 @@ namespace GameDemo
                             return;
                     }
                     tempbuildCardMark.buildCardChoosen.position = GlobalInfo.mouse.Position;
+                    tempbuildCardMark.LandID = GetLandID(GlobalInfo.mouse.Position);
                     myself.buildCardList.Add(tempbuildCardMark);
                     this.step2State = Step2State.Idle;              
                     nPressCardType = -1;
@@ -183,6 +192,13 @@ namespace GameDemo
                         case 3:
                             tempCard = new Card(texture_card[3], CardType.BuyLandCard, 3);
                             tempActionCardMark.actionCardChoosen = tempCard;
+                            // The resource cards chosen on the board pay for the land and leave the hand.
+                            int[] usedCard = buyLandOpeartingBoard.GetUsedCard();
+                            for (int j = 0; j < usedCard.Length; j++)
+                            {
+                                tempActionCardMark.moneycardNum += usedCard[j];
+                                myself.CardNum[GlobalInfo.buildCardNum + GlobalInfo.actionCardNum + j] -= usedCard[j];
+                            }
                             break;
                         case 4:
                             tempCard = new Card(texture_card[4], CardType.SupportCard, 4);
@@ -196,6 +212,7 @@ namespace GameDemo
                             return;
                     }
                     tempActionCardMark.actionCardChoosen.position = GlobalInfo.mouse.Position;
+                    tempActionCardMark.LandID = GetLandID(GlobalInfo.mouse.Position);
                     myself.actionCardList.Add(tempActionCardMark);
                     this.step2State = Step2State.Idle;
                     nPressCardType = -1;
@@ -211,6 +228,15 @@ namespace GameDemo
         private bool CanLocateCard(Vector2 position)
         {
             return true;
+        }
+        private int GetLandID(Vector2 position)
+        {
+            foreach (District district in GlobalInfo.districts)
+            {
+                if (district.isInDistrict(position))
+                    return district.landID;
+            }
+            return -1;
         }
         private void DrawMouseCard(GameTime gameTime, SpriteBatch spriteBatch)
         {

@@ -38,6 +38,10 @@ namespace GameDemo
             }
             else
             {
+                // All marks are in: execute them once, and wait for next round's marks.
+                ExecuteAllCards();
+                bRecvCardMark[1] = bRecvCardMark[2] = false;
+                bEnd = true;
             }
         }
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
@@ -102,7 +106,7 @@ namespace GameDemo
                 }
             }
             //count free and support money to judge the final purchase
-            for (i = 0; i < nPlayerCnt; i++)
+            for (i = 0; i < GlobalInfo.districts.Length; i++)
             {
                 if (competeInfo.bestBuyers[i].moneyCardNum > GlobalInfo.districts[i].moneyValue + competeInfo.supportMoneyCards[i])
                 {

@@ -101,7 +101,7 @@ namespace GameDemo
             //judge all land have owner
             //judge player's num of land than other
             //set the winerNum
-            if (winerNum < 0)
+            if (winerNum >= 0)
                 return;
             int maxLandNum = 0;
             int i = 0;
@@ -160,6 +160,9 @@ namespace GameDemo
 
             }
             GlobalInfo.client.SendMessge(localData);
+            // The server relays it to the others only, so the host deals its own here.
+            distributeCard.SetRecvData(localData, 1);
+            bRecvData = true;
         }
         private int[,] InitDistributeCardNum()
         {
