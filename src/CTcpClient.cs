@@ -78,18 +78,7 @@ namespace GameDemo
 
         public bool SendMessge(byte[] buffer)
         {
-            try
-            {
-                byte[] bufferLen = new byte[4 + buffer.Length];
-                Array.Copy(Utility.ByteUtil.int32Tobytes(buffer.Length), 0, bufferLen, 0, 4);
-                Array.Copy(buffer, 0, bufferLen, 4, buffer.Length);
-                socket.Send(bufferLen);
-                return true;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
+            return TcpServer.SendMessge(buffer, socket);
         }
 
         /// <summary>

@@ -266,7 +266,7 @@ namespace GameDemo
             }            
         }
 
-        public bool SendMessge(byte[] buffer, Socket socket)
+        public static bool SendMessge(byte[] buffer, Socket socket)
         {
             try
             {
