@@ -107,12 +107,13 @@ namespace GameDemo
 
         /// <summary>
         /// The start message: [1], then for each player its id (4 bytes), its 9 card counts as
-        /// Int16 and its starting land (4 bytes). This player stays playerList[0], the other two
-        /// follow in id order.
+        /// Int16 and its starting land (4 bytes); then the three names in id order, separated by
+        /// newlines. This player stays playerList[0], the other two follow in id order.
         /// </summary>
         private void StartGame(byte[] message)
         {
             int nOther = 1;
+            string[] names = Encoding.UTF8.GetString(message, 79, message.Length - 79).Split('\n');
             for (int i = 0; i < 3; i++)
             {
                 int nIdx = 1 + i * 26;
@@ -122,8 +123,8 @@ namespace GameDemo
                 {
                     player = (Player)GlobalInfo.playerList[nOther++];
                     player.id = id;
-                    player.name = "Player " + id;
                 }
+                player.name = names[i];
                 for (int j = 0; j < 9; j++)
                 {
                     player.CardNum[j] = BitConverter.ToInt16(message, nIdx + 4 + 2 * j);

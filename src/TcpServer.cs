@@ -237,8 +237,10 @@ namespace GameDemo
 
         private void SendPlayerMessage()
         {
-            byte[] cardBuffer = new byte[79];
+            byte[] names = System.Text.Encoding.UTF8.GetBytes(((Player)playerlist[1]).name + "\n" + ((Player)playerlist[2]).name + "\n" + ((Player)playerlist[3]).name);
+            byte[] cardBuffer = new byte[79 + names.Length];
             cardBuffer[0] = 1;
+            Array.Copy(names, 0, cardBuffer, 79, names.Length);
             for (int i = 1; i < 4; ++i)
             {
                 byte[] cardSet = InitGameData.GetCard(i);

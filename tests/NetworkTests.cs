@@ -20,15 +20,14 @@ namespace GameDemo.Tests
             {
                 Assert.True(table.bJoined);
                 Assert.Equal(new[] { 1, 2, 3 }, new[] { GlobalInfo.player.id, table.player2.id, table.player3.id });
-                Assert.Equal(79, table.start2.Length);
+                Assert.Equal(79 + "Alice\nBob\nCarol".Length, table.start2.Length);
                 Assert.Equal(1, table.start2[0]);
 
                 Assert.Same(GlobalInfo.player, GlobalInfo.playerList[0]);
                 Player player2 = (Player)GlobalInfo.playerList[1];
                 Player player3 = (Player)GlobalInfo.playerList[2];
-                Assert.Equal("Alice", GlobalInfo.player.name);
                 Assert.Equal(new[] { 2, 3 }, new[] { player2.id, player3.id });
-                Assert.Equal("Player 2", player2.name);
+                Assert.Equal(new[] { "Alice", "Bob", "Carol" }, new[] { GlobalInfo.player.name, player2.name, player3.name });
                 Assert.Equal(new[] { 2, 2, 2, 2, 2, 2, 3, 3, 3 }, player3.CardNum);
                 Assert.Equal(new[] { 1, 2, 3 }, new[] { GlobalInfo.districts[0].ownerID, GlobalInfo.districts[5].ownerID, GlobalInfo.districts[27].ownerID });
                 Assert.Equal(-1, GlobalInfo.districts[1].ownerID);

@@ -181,7 +181,7 @@ namespace GameDemo.Tests
 
                 Step4 step4 = (Step4)table.Step("step4");
                 Assert.True(step4.AllEnd);
-                Assert.Equal("Player 3 win!", GameFixture.Field<string>(step4, "winStringShow"));
+                Assert.Equal("Carol win!", GameFixture.Field<string>(step4, "winStringShow"));
                 Assert.Equal(GameFlow.GameFlowState.State_Step4, table.State);
             }
         }
