@@ -23,6 +23,7 @@ namespace GameDemo
         readonly ArrayList playerList = GlobalInfo.playerList;
         readonly Player myself = GlobalInfo.player;
         private bool[] bRecvCardMark;
+        private double time = 0;
         public Step3(GameFlow gameFlow)
         {
             this.gameFlow = gameFlow;
@@ -35,11 +36,14 @@ namespace GameDemo
             if (!IsRecvAllMark())
             {
                 RecvCardMark();
+                // All marks are in: execute them once.
+                if (IsRecvAllMark())
+                    ExecuteAllCards();
             }
-            else
+            else if ((time += gameTime.ElapsedGameTime.TotalSeconds) > 3)
             {
-                // All marks are in: execute them once, and wait for next round's marks.
-                ExecuteAllCards();
+                // After 3 seconds of showing them, wait for next round's marks.
+                time = 0;
                 bRecvCardMark[1] = bRecvCardMark[2] = false;
                 bEnd = true;
             }

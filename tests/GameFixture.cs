@@ -235,6 +235,20 @@ namespace GameDemo.Tests
             Update(1.0 / 60);
             player2.SendNoMarks();
             player3.SendNoMarks();
+            RunReveal();
+        }
+
+        /// <summary>
+        /// Once players 2 and 3 have sent their marks: the frames that read them, the cards on
+        /// screen for 3 seconds, then the distribution round.
+        /// </summary>
+        public void RunReveal()
+        {
+            Until(() => GameFixture.Field<bool[]>(Step("step3"), "bRecvCardMark").All(bRecv => bRecv));
+            Update(1.0 / 60);
+            Update(2.9);
+            Assert.Equal(GameFlow.GameFlowState.State_Step3, State);
+            Update(0.2);
             Until(() => State == GameFlow.GameFlowState.State_Step4);
         }
 

@@ -60,7 +60,7 @@ namespace GameDemo.Tests
         {
             table.player2.SendNoMarks();
             table.player3.SendNoMarks();
-            table.Until(() => table.State == GameFlow.GameFlowState.State_Step4);
+            table.RunReveal();
         }
 
         [Fact]
@@ -109,7 +109,7 @@ namespace GameDemo.Tests
                 PlaceForestAndBuyLand(table);
                 table.player2.Send(MarksMessage(2, ActionMark(CardType.BuyLandCard, 14, 3), ActionMark(CardType.BuyLandCard, 20, 4)));
                 table.player3.Send(MarksMessage(3, ActionMark(CardType.SupportCard, 20, 4)));
-                table.Until(() => table.State == GameFlow.GameFlowState.State_Step4);
+                table.RunReveal();
                 Assert.Equal(2, GlobalInfo.districts[14].ownerID);
                 Assert.Equal(-1, GlobalInfo.districts[20].ownerID);
             }
