@@ -40,12 +40,16 @@ namespace GameDemo
                 if (IsRecvAllMark())
                     ExecuteAllCards();
             }
-            else if ((time += gameTime.ElapsedGameTime.TotalSeconds) > 3)
+            else
             {
                 // After 3 seconds of showing them, wait for next round's marks.
-                time = 0;
-                bRecvCardMark[1] = bRecvCardMark[2] = false;
-                bEnd = true;
+                time += gameTime.ElapsedGameTime.TotalSeconds;
+                if (time > 3)
+                {
+                    time = 0;
+                    bRecvCardMark[1] = bRecvCardMark[2] = false;
+                    bEnd = true;
+                }
             }
         }
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
