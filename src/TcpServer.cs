@@ -237,7 +237,7 @@ namespace GameDemo
 
         private void SendPlayerMessage()
         {
-            byte[] names = System.Text.Encoding.UTF8.GetBytes(((Player)playerlist[1]).name + "\n" + ((Player)playerlist[2]).name + "\n" + ((Player)playerlist[3]).name);
+            byte[] names = System.Text.Encoding.UTF8.GetBytes(((Player)playerlist[1])?.name + "\n" + ((Player)playerlist[2])?.name + "\n" + ((Player)playerlist[3])?.name);
             byte[] cardBuffer = new byte[79 + names.Length];
             cardBuffer[0] = 1;
             Array.Copy(names, 0, cardBuffer, 79, names.Length);

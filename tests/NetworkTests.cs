@@ -1,4 +1,6 @@
+using System.Diagnostics;
 using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
 namespace GameDemo.Tests
@@ -54,6 +56,27 @@ namespace GameDemo.Tests
         {
             fixture.Init();
             Assert.False(new CTcpClient().ConnectToServer(CTcpClient.GetIP()));
+        }
+
+        [Fact]
+        public void ExitWhileHostingAloneClosesTheServerAndStillSendsTheStartMessage()
+        {
+            fixture.Init();
+            GlobalInfo.player.name = "Alice";
+            TcpServer server = new TcpServer("0.0.0.0", 12345);
+            server.run();
+            GlobalInfo.client = new CTcpClient();
+            Assert.True(GlobalInfo.client.ConnectToServer(CTcpClient.GetIP()));
+            server.CloseServer();
+
+            // listenThread leaves its loop, waits a second and sends the start message to the one who joined
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!Game1.isLogined)
+            {
+                Assert.True(watch.ElapsedMilliseconds < 5000, "timed out");
+                Thread.Sleep(10);
+            }
+            Assert.Equal("Alice", GlobalInfo.player.name);
         }
     }
 }
