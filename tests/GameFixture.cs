@@ -204,12 +204,19 @@ namespace GameDemo.Tests
         /// </summary>
         public void Until(Func<bool> condition, bool play = true)
         {
+            Wait(condition, () => { if (play && mainGame != null) Update(1.0 / 60); });
+        }
+
+        /// <summary>
+        /// Calls step, if any, until condition holds, five seconds at most.
+        /// </summary>
+        public static void Wait(Func<bool> condition, Action step = null)
+        {
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition())
             {
                 Assert.True(watch.ElapsedMilliseconds < 5000, "timed out");
-                if (play && mainGame != null)
-                    Update(1.0 / 60);
+                step?.Invoke();
                 Thread.Sleep(10);
             }
         }

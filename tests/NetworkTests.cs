@@ -1,6 +1,4 @@
-using System.Diagnostics;
 using System.Net.Sockets;
-using System.Threading;
 using Xunit;
 
 namespace GameDemo.Tests
@@ -70,12 +68,7 @@ namespace GameDemo.Tests
             server.CloseServer();
 
             // listenThread leaves its loop, waits a second and sends the start message to the one who joined
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!Game1.isLogined)
-            {
-                Assert.True(watch.ElapsedMilliseconds < 5000, "timed out");
-                Thread.Sleep(10);
-            }
+            Table.Wait(() => Game1.isLogined);
             Assert.Equal("Alice", GlobalInfo.player.name);
         }
     }
