@@ -320,6 +320,8 @@ namespace GameDemo
 
                     ((MyButton)obj).Release_Texture = texture_trade;
                     tradeStatusList[i - 1] = TradeStatus.WaitForConfirm;
+                    // The offer changed, so a match with the other opponent holds no more.
+                    UpdateTradeButton();
                     SendTradeInfo(-tradeInfo.nID);
                 }
             }

@@ -229,7 +229,7 @@ namespace GameDemo
         {
             return true;
         }
-        private int GetLandID(Vector2 position)
+        internal static int GetLandID(Vector2 position)
         {
             foreach (District district in GlobalInfo.districts)
             {

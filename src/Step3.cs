@@ -17,7 +17,8 @@ namespace GameDemo
         {
             get { return bEnd; }
             set { bEnd = value;
-            SendCardMark();
+            if (!bEnd)
+                SendCardMark();
             }
         }
         readonly ArrayList playerList = GlobalInfo.playerList;
@@ -73,9 +74,12 @@ namespace GameDemo
         }
         private void ExecuteBuildCard()
         {
-            foreach (BuildCardMark builcardmark in myself.buildCardList)
+            foreach (Player ply in playerList)
             {
-                ModifyDistrictData(builcardmark.LandID, builcardmark.buildCardChoosen);
+                foreach (BuildCardMark builcardmark in ply.buildCardList)
+                {
+                    ModifyDistrictData(builcardmark.LandID, builcardmark.buildCardChoosen);
+                }
             }
         }
         private void ModifyDistrictData(int districtID,Card buildCard)

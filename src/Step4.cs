@@ -17,7 +17,8 @@ namespace GameDemo
             set 
             { 
                 bEnd = value;
-                Start();
+                if (!bEnd)
+                    Start();
             }
         }
         private bool allEnd = false;

@@ -90,6 +90,7 @@ namespace GameDemo
             {
                 if (GlobalInfo.districts.Length > 0)
                 {
+                    sourceLandID = Step2.GetLandID(GlobalInfo.mouse.Position);
                     nType = OperatingType.SelSource;
                 }
             }
@@ -97,6 +98,7 @@ namespace GameDemo
             {
                 if (GlobalInfo.districts.Length > 0)
                 {
+                    destinationLandID = Step2.GetLandID(GlobalInfo.mouse.Position);
                     nType = OperatingType.SelDestination;
                     bEnd = true;
                 }

@@ -322,8 +322,11 @@ namespace GameDemo
             {
                 try
                 {
-                    byte[] head = new byte[4];
-                    sec.Receive(head);
+                    byte[] head = ReceivePayload(sec, 4);
+                    if (head == null)
+                    {
+                        break;
+                    }
                     int len = Utility.ByteUtil.bytesToint32(head);
                     if (len < 0)
                     {
@@ -365,6 +368,7 @@ namespace GameDemo
                 }
                 catch (Exception e)
                 {
+                    break;
                 }
             }
         }

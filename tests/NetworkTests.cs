@@ -46,6 +46,10 @@ namespace GameDemo.Tests
                 table.Until(() => (message = GlobalInfo.client.ReceiveMessge()) != null, false);
                 Assert.Equal(new byte[] { 9, 8, 7 }, message);
                 Assert.Throws<SocketException>(() => table.player2.Receive(300));
+
+                // A player who leaves sends the others nothing more.
+                table.player3.Dispose();
+                Assert.Throws<SocketException>(() => table.player2.Receive(300));
             }
         }
 

@@ -95,9 +95,32 @@ namespace GameDemo.Tests
                 buyLand.SetBytes(marks, 9);
                 Assert.Equal(new[] { 14, 2 }, new[] { buyLand.LandID, buyLand.moneycardNum });
 
-                Reveal(table);
+                // Player 2 builds a PowerStation on the same land.
+                BuildCardMark build = new BuildCardMark();
+                build.buildCardChoosen = new Card(GlobalInfo.texture_card[2], CardType.PowerStationCard, 2);
+                build.LandID = 14;
+                table.player2.Send(new byte[] { 4 }.Concat(BitConverter.GetBytes(2)).Concat(new byte[4]).Concat(BitConverter.GetBytes(1)).Concat(build.GetBytes()).ToArray());
+                table.player3.SendNoMarks();
+                table.RunReveal();
                 Assert.Equal(1, GlobalInfo.districts[14].ownerID);
-                Assert.Equal(1, GlobalInfo.districts[14].attribute.Ecology);
+                Assert.Equal(new[] { 1, 1 }, new[] { GlobalInfo.districts[14].attribute.Ecology, GlobalInfo.districts[14].attribute.Energy });
+            }
+        }
+
+        [Fact]
+        public void ASupportCardRecordsItsSourceAndDestinationLands()
+        {
+            using (Table table = new Table(fixture))
+            {
+                table.Update(301);
+                table.Update(1.0 / 60);
+                table.Click(439, 645);
+                table.Click(75, 60);
+                table.Click(225, 180);
+
+                SupportOperatingBoard board = GameFixture.Field<SupportOperatingBoard>(table.Step("step2"), "supportOperatingBoard");
+                Assert.Equal(new[] { 0, 7 }, new[] { board.SourceLandID, board.DestinationLandID });
+                Assert.Equal(7, ((ActionCardMark)GlobalInfo.player.actionCardList[0]).LandID);
             }
         }
 

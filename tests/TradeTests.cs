@@ -66,6 +66,29 @@ namespace GameDemo.Tests
         }
 
         [Fact]
+        public void MatchingAnotherOfferDropsAConfirmedMatch()
+        {
+            using (Table table = new Table(fixture))
+            {
+                // Player 3 offers a card of kind 6 for one of kind 0; player 1 matches it and
+                // player 3 confirms.
+                table.player3.Send(TradeMessage(-3, 3, 6, 0));
+                table.Deliver();
+                table.Click(650, 330);
+                table.player3.Send(TradeMessage(1, 3, 6, 0));
+                table.Deliver();
+
+                // Player 1 matches player 2's other offer instead, then clicks player 3's button.
+                table.player2.Send(TradeMessage(-2, 2, 7, 1));
+                table.Deliver();
+                table.Click(260, 330);
+                table.Click(650, 330);
+
+                Assert.Equal(new[] { 2, 2, 2, 2, 2, 2, 3, 3, 3 }, GlobalInfo.player.CardNum);
+            }
+        }
+
+        [Fact]
         public void AnInvalidOfferIsStoredEmptyAndCannotBeMatched()
         {
             using (Table table = new Table(fixture))
