@@ -26,14 +26,17 @@ namespace GameDemo.Tests
         }
 
         /// <summary>
-        /// A reveal round's message with action cards and no build cards.
+        /// A reveal round's message with these action cards and build cards.
         /// </summary>
-        private static byte[] MarksMessage(int id, params ActionCardMark[] marks)
+        private static byte[] MarksMessage(int id, ActionCardMark[] marks, params BuildCardMark[] builds)
         {
             byte[] message = new byte[] { 4 }.Concat(BitConverter.GetBytes(id)).Concat(BitConverter.GetBytes(marks.Length)).ToArray();
             foreach (ActionCardMark mark in marks)
                 message = message.Concat(mark.GetBytes()).ToArray();
-            return message.Concat(BitConverter.GetBytes(0)).ToArray();
+            message = message.Concat(BitConverter.GetBytes(builds.Length)).ToArray();
+            foreach (BuildCardMark build in builds)
+                message = message.Concat(build.GetBytes()).ToArray();
+            return message;
         }
 
         /// <summary>
@@ -99,7 +102,7 @@ namespace GameDemo.Tests
                 BuildCardMark build = new BuildCardMark();
                 build.buildCardChoosen = new Card(GlobalInfo.texture_card[2], CardType.PowerStationCard, 2);
                 build.LandID = 14;
-                table.player2.Send(new byte[] { 4 }.Concat(BitConverter.GetBytes(2)).Concat(new byte[4]).Concat(BitConverter.GetBytes(1)).Concat(build.GetBytes()).ToArray());
+                table.player2.Send(MarksMessage(2, new ActionCardMark[0], build));
                 table.player3.SendNoMarks();
                 table.RunReveal();
                 Assert.Equal(1, GlobalInfo.districts[14].ownerID);
@@ -130,8 +133,8 @@ namespace GameDemo.Tests
             using (Table table = new Table(fixture))
             {
                 PlaceForestAndBuyLand(table);
-                table.player2.Send(MarksMessage(2, ActionMark(CardType.BuyLandCard, 14, 3), ActionMark(CardType.BuyLandCard, 20, 4)));
-                table.player3.Send(MarksMessage(3, ActionMark(CardType.SupportCard, 20, 4)));
+                table.player2.Send(MarksMessage(2, new[] { ActionMark(CardType.BuyLandCard, 14, 3), ActionMark(CardType.BuyLandCard, 20, 4) }));
+                table.player3.Send(MarksMessage(3, new[] { ActionMark(CardType.SupportCard, 20, 4) }));
                 table.RunReveal();
                 Assert.Equal(2, GlobalInfo.districts[14].ownerID);
                 Assert.Equal(-1, GlobalInfo.districts[20].ownerID);
