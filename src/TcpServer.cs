@@ -63,7 +63,7 @@ namespace GameDemo
                 playerlist = new Hashtable();
                 bclose = false;
                 IPAddress ip = IPAddress.Parse(address);
-                listener = new TcpListener(ip, 12345);              
+                listener = new TcpListener(ip, port);              
             
             }
             catch (Exception)
