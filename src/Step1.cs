@@ -274,7 +274,7 @@ namespace GameDemo
                 int j;
                 // For requested slots i-21 is the target count: slot 22 needs 1 card, so it
                 // removes the first requested card.
-                for (j = 9; j < 18 && nSum < i - 18 - 3; j++)
+                for (j = 9; j < 18 && nSum < i - 21; j++)
                     nSum += tradeInfo.nCard[j];
                 if (j == 9)
                     return;
@@ -329,7 +329,7 @@ namespace GameDemo
             {
                 // Index i+1 is the state reported by opponent i; if they already confirmed, the
                 // trade completes locally.
-                if (TradeStatus.WaitForTrade == (TradeStatus)tradeStatusList[i+3-2])
+                if (TradeStatus.WaitForTrade == (TradeStatus)tradeStatusList[i + 1])
                 {
                     Trade(i);
                     UpdateTradeButton();
@@ -503,7 +503,7 @@ namespace GameDemo
             tradeInfo2.nWantCardCnt = tradeInfo2.nGiveCardCnt = 0;
 
             tradeStatusList[nPlayerID - 1] = TradeStatus.Ready;
-            tradeStatusList[nPlayerID + 3 - 2] = TradeStatus.Ready;
+            tradeStatusList[nPlayerID + 1] = TradeStatus.Ready;
         }
 
         private void UpdateTradeButton()
@@ -575,7 +575,7 @@ namespace GameDemo
                     {
                         // A new offer clears the opponent's confirmation, and an invalid or
                         // one-sided offer is stored as empty.
-                        tradeStatusList[i + 3 - 2] = TradeStatus.Ready;
+                        tradeStatusList[i + 1] = TradeStatus.Ready;
                         tradeInfo2.SetBytes(bufRecv, nIdx);
                         if (!IsValidTradeInfo(tradeInfo2) || tradeInfo2.nGiveCardCnt == 0 || tradeInfo2.nWantCardCnt == 0)
                         {
@@ -609,7 +609,7 @@ namespace GameDemo
                             }
                             else
                             {
-                                tradeStatusList[i + 3 - 2] = TradeStatus.WaitForTrade;
+                                tradeStatusList[i + 1] = TradeStatus.WaitForTrade;
                             }
                         }
                     }
