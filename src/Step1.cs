@@ -85,10 +85,9 @@ namespace GameDemo
             }
 
             tradeStatusList = new ArrayList();
-            TradeStatus tradeStatus = TradeStatus.Ready;
             // Four entries: two local states and two remote states, all starting Ready.
             for (int i = 0; i < 4; i++)
-                tradeStatusList.Add(tradeStatus);
+                tradeStatusList.Add(TradeStatus.Ready);
 
             InitCardList();
             InitTradeInfoList();
@@ -237,8 +236,7 @@ namespace GameDemo
                 if (tradeInfo.nGiveCardCnt >= 4)
                     return;
 
-                int nNum = 0;
-                if ((nNum = player.CardNum[i]) - tradeInfo.nCard[i] <= 0)
+                if (player.CardNum[i] - tradeInfo.nCard[i] <= 0)
                     return;
 
                 tradeInfo.nGiveCardCnt++;
