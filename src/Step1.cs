@@ -231,7 +231,7 @@ namespace GameDemo
 
             // Offer side: at most four cards, and never more of a type than player 0 holds minus
             // those already offered.
-            if (i < 9)
+            if (i < nCardType)
             {
                 if (tradeInfo.nGiveCardCnt >= 4)
                     return;
@@ -256,7 +256,7 @@ namespace GameDemo
                 // removes the first offered card, slot 21 the fourth.
                 int nSum = 0;
                 int j;
-                for (j = 0; j < 9 && nSum < i - 18 + 1; j++)
+                for (j = 0; j < nCardType && nSum < i - 18 + 1; j++)
                     nSum += tradeInfo.nCard[j];
                 // j stays 0 only if the loop never runs, which its condition rules out; an empty
                 // slot is hidden and not clickable.
@@ -272,9 +272,9 @@ namespace GameDemo
                 int j;
                 // For requested slots i-21 is the target count: slot 22 needs 1 card, so it
                 // removes the first requested card.
-                for (j = 9; j < 18 && nSum < i - 21; j++)
+                for (j = nCardType; j < 18 && nSum < i - 21; j++)
                     nSum += tradeInfo.nCard[j];
-                if (j == 9)
+                if (j == nCardType)
                     return;
                 tradeInfo.nCard[j-1]--;
                 tradeInfo.nWantCardCnt--;
@@ -309,10 +309,10 @@ namespace GameDemo
                 if (CanMatch(i))
                 {
                     TradeInfo tradeInfo2 = (TradeInfo)tradeInfoList[i];
-                    for (int j = 0; j < 9; j++)
-                        tradeInfo.nCard[j + 9] = tradeInfo2.nCard[j];
-                    for (int j = 9; j < 18; j++)
-                        tradeInfo.nCard[j - 9] = tradeInfo2.nCard[j];
+                    for (int j = 0; j < nCardType; j++)
+                        tradeInfo.nCard[j + nCardType] = tradeInfo2.nCard[j];
+                    for (int j = nCardType; j < 18; j++)
+                        tradeInfo.nCard[j - nCardType] = tradeInfo2.nCard[j];
                     tradeInfo.nGiveCardCnt = tradeInfo2.nWantCardCnt;
                     tradeInfo.nWantCardCnt = tradeInfo2.nGiveCardCnt;
 
@@ -352,7 +352,7 @@ namespace GameDemo
         private void DrawCardNum(SpriteBatch spriteBatch)
         {
             float distance = 255 / 6.75f;
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < nCardType; i++)
             {
                 // Shows hand count minus cards already placed in the offer, so the number falls as
                 // cards are offered.
@@ -375,7 +375,7 @@ namespace GameDemo
                 // infinity but no card is drawn.
                 distance = 140f / tradeInfo.nGiveCardCnt;
                 position.X = (i-1) * 390 + 60;
-                for (int j = 0; j < 9; j++)
+                for (int j = 0; j < nCardType; j++)
                 {
                     for (int k = 0; k < tradeInfo.nCard[j]; k++)
                     {
@@ -386,11 +386,11 @@ namespace GameDemo
 
                 distance = 140f / tradeInfo.nWantCardCnt;
                 position.X = (i - 1) * 390 + 260;
-                for (int j = 9; j < 18; j++)
+                for (int j = nCardType; j < 18; j++)
                 {
                     for (int k = 0; k < tradeInfo.nCard[j]; k++)
                     {
-                        spriteBatch.Draw(texture_littlecard[j - 9], position, Color.White);
+                        spriteBatch.Draw(texture_littlecard[j - nCardType], position, Color.White);
                         position.X += distance;
                     }
                 }
@@ -400,7 +400,7 @@ namespace GameDemo
             // for requested slots.
             tradeInfo = (TradeInfo)tradeInfoList[0];
             int nCount = 0;
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < nCardType; j++)
             {
                 for (int k = 0; k < tradeInfo.nCard[j]; k++)
                 {
@@ -415,9 +415,9 @@ namespace GameDemo
             }
 
             nCount = 0;
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < nCardType; j++)
             {
-                for (int k = 0; k < tradeInfo.nCard[j + 9]; k++)
+                for (int k = 0; k < tradeInfo.nCard[j + nCardType]; k++)
                 {
                     ((MyButton)cardList[nCount + 18 + 4]).Release_Texture = texture_littlecard[j];
                     ((MyButton)cardList[nCount + 18 + 4]).IsHide = false;
@@ -444,9 +444,9 @@ namespace GameDemo
                 return false;
 
             //检查是想换的牌是否都存在与与playerlist[0]
-            for (int i = 9; i < 18; i++)
+            for (int i = nCardType; i < 18; i++)
             {
-                if (tradeInfo2.nCard[i] > player.CardNum[i-9])
+                if (tradeInfo2.nCard[i] > player.CardNum[i-nCardType])
                     return false;
             }
 
@@ -464,14 +464,14 @@ namespace GameDemo
             if (tradeInfo2.nGiveCardCnt == 0 || tradeInfo2.nWantCardCnt == 0 || tradeInfo.nGiveCardCnt == 0 || tradeInfo.nWantCardCnt == 0)
                 return false;
 
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < nCardType; i++)
             {
-                if (tradeInfo2.nCard[i] != tradeInfo.nCard[i+9])
+                if (tradeInfo2.nCard[i] != tradeInfo.nCard[i+nCardType])
                     return false;
             }
-            for (int i = 9; i < 18; i++)
+            for (int i = nCardType; i < 18; i++)
             {
-                if (tradeInfo2.nCard[i] != tradeInfo.nCard[i-9])
+                if (tradeInfo2.nCard[i] != tradeInfo.nCard[i-nCardType])
                     return false;
             }
 
@@ -483,11 +483,11 @@ namespace GameDemo
             Player player = (Player)playerList[0];
             TradeInfo tradeInfo = (TradeInfo)tradeInfoList[0];
 
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < nCardType; i++)
             {
                 // Hand gains requested cards and loses offered ones; both offers are then cleared
                 // and both states reset to Ready.
-                player.CardNum[i] += tradeInfo.nCard[i + 9] - tradeInfo.nCard[i];
+                player.CardNum[i] += tradeInfo.nCard[i + nCardType] - tradeInfo.nCard[i];
             }
 
             for (int i = 0; i < 18; i++)
@@ -638,7 +638,7 @@ namespace GameDemo
             {
                 if (info.nCard[i] < 0 || info.nCard[i] > 4)
                     return false;
-                if (i < 9)
+                if (i < nCardType)
                     nGive += info.nCard[i];
                 else
                     nWant += info.nCard[i];
